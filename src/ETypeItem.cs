@@ -1,0 +1,8 @@
+public enum ETypeItem
+{
+	BAG,
+	WEAPON,
+	EQUIPPABLE,
+	CONSUMABLE,
+	OTHER
+}

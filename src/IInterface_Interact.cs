@@ -1,0 +1,4 @@
+public interface IInterface_Interact
+{
+	void OnInteract(ClientPlayer player);
+}

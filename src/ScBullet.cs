@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class ScBullet : MonoBehaviour
+{
+	public int id;
+}

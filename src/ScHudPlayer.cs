@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class ScHudPlayer : MonoBehaviour
+{
+	public ClientPlayer player;
+}

@@ -1,0 +1,5 @@
+public class ScPlayerController
+{
+	//true enquanto a tela de inventario esta aberta
+	public static bool IsActiveUI;
+}

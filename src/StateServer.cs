@@ -1,0 +1,5 @@
+public enum StateServer
+{
+	CONNECTED,
+	DISCONNECTED
+}

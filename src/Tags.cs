@@ -1,0 +1,9 @@
+public enum Tags : ushort
+{
+	GameStartDataRequest,
+	GameStartDataResponse,
+	GamePackageServer,
+	GamePackageClient,
+	GameReturnLobby,
+	GameDisconnected
+}
