@@ -122,36 +122,20 @@ public static class Play
 		var words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries).ToList();
 		int frames = 1;
 		if (words.Count > 0 && int.TryParse(words[0], out frames))
-		{
 			words.RemoveAt(0);
-		}
-		frames = Math.Max(frames, 1);
 		GameManager manager = UnityEngine.Object.FindObjectOfType<GameManager>();
 		if (words.FirstOrDefault() == "equip")
-		{
-			int id = int.Parse(words[2]);
-			Own.GetComponent<Character>().InstantiateInSocketBar(int.Parse(words[1]), manager.ListPrefabWeapons.First(p => p.itemStruct.ID == id));
-			words.Clear();
-		}
+			Own.GetComponent<Character>().InstantiateInSocketBar(int.Parse(words[1]), manager.ListPrefabWeapons.First(p => p.itemStruct.ID == int.Parse(words[2])));
 		else if (words.FirstOrDefault() == "lobby")
-		{
 			manager.GetRoomReturnLobby();
-			words.Clear();
-		}
-		foreach (string w in words)
-		{
-			string[] axis = w.Split('=');
-			if (axis.Length == 2)
-			{
-				Engine.Axes[axis[0].Replace("Mouse", "Mouse ")] = float.Parse(axis[1]);
-			}
-			else
-			{
-				Engine.Held.Add(Enum.Parse<KeyCode>(w));
-			}
-		}
+		else
+			foreach (string[] w in words.Select(w => w.Split('=')))
+				if (w.Length == 2)
+					Engine.Axes[w[0].Replace("Mouse", "Mouse ")] = float.Parse(w[1]);
+				else
+					Engine.Held.Add(Enum.Parse<KeyCode>(w[0]));
 		Engine.Down.UnionWith(Engine.Held);
-		for (int i = 0; i < frames; i++)
+		for (int i = 0; i < Math.Max(frames, 1); i++)
 		{
 			Thread.Sleep((int)Math.Max(0, 20 - frameClock.ElapsedMilliseconds));
 			frameClock.Restart();

@@ -8,11 +8,10 @@ public class BoneMouseLook : MonoBehaviour
     public Vector3 PosiAlvo;
     void Update()
     {
-        // Position is read before Translate, so the clamps test last frame's value and the bone
-        // can pass a limit for one frame.
-        PosiAlvo = boneTarget.localPosition;
         float mouseY = (Input.GetAxis("Mouse Y") * Sensibilidade) * Time.deltaTime;
         boneTarget.Translate(0f, -mouseY,0);
+        // Position is read after Translate, so the clamps test this frame's value.
+        PosiAlvo = boneTarget.localPosition;
 
 
 

@@ -155,9 +155,8 @@ public class Character : MonoBehaviour
 				}
 				break;
 			case ETypeItem.CONSUMABLE:
-				// ItemsUtilitarios has 5 entries, so a consumable at socket index 5 or more does
-				// not fit this array.
-				ItemsUtilitarios[idslot] = itemSocket;
+				// Utility sockets are 5 to 9, so the array index is idslot - 5.
+				ItemsUtilitarios[idslot - 5] = itemSocket;
 				break;
 			case ETypeItem.OTHER:
 				//nada a ser feito
@@ -224,8 +223,8 @@ public class Character : MonoBehaviour
 		this.SetWeaponData(playerStateData.WeaponPrimary.IdPrefabItem, 1, this.WeaponPrimary);
 		this.SetWeaponData(playerStateData.WeaponSecundary.IdPrefabItem, 2, this.WeaponSecundary);
 		//update do colete e capacete
-		this.SetWeaponData(playerStateData.Colete.IdPrefabItem, 3, this.Colete);
-		this.SetWeaponData(playerStateData.Capacete.IdPrefabItem, 4, this.Capacete);
+		this.SetWeaponData(playerStateData.Colete.IdPrefabItem, 4, this.Colete);
+		this.SetWeaponData(playerStateData.Capacete.IdPrefabItem, 3, this.Capacete);
 		//update os itens uso
 		for (int i = 0; i < 5; i++)
 		{

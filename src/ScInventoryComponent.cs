@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using UnityEngine;
 
 public class ScInventoryComponent : MonoBehaviour
@@ -17,29 +18,18 @@ public class ScInventoryComponent : MonoBehaviour
 	//false sem mudar nada quando não cabe
 	public bool AddInventory(ScStructSlot slot)
 	{
-		int room = 0;
+		ScStructSlot[] same = Array.FindAll(slots, s => slot.item.isStackable && s.Quantity > 0 && s.Compare(slot));
 		ScStructSlot empty = Array.Find(slots, s => s.Quantity == 0);
-		foreach (ScStructSlot s in slots)
-		{
-			if (slot.item.isStackable && s.Quantity > 0 && s.Compare(slot))
-			{
-				room += s.item.maxStacksize - s.Quantity;
-			}
-		}
-		if (slot.Quantity > room && empty == null)
+		int rest = slot.Quantity;
+		if (rest > same.Sum(s => s.item.maxStacksize - s.Quantity) && empty == null)
 		{
 			return false;
 		}
-
-		int rest = slot.Quantity;
-		foreach (ScStructSlot s in slots)
+		foreach (ScStructSlot s in same)
 		{
-			if (slot.item.isStackable && s.Quantity > 0 && s.Compare(slot))
-			{
-				int add = Math.Min(rest, s.item.maxStacksize - s.Quantity);
-				s.Quantity += add;
-				rest -= add;
-			}
+			int add = Math.Min(rest, s.item.maxStacksize - s.Quantity);
+			s.Quantity += add;
+			rest -= add;
 		}
 		if (rest > 0)
 		{

@@ -70,9 +70,7 @@ namespace DarkRift
 		{
 			var value = new T[r.ReadInt32()];
 			for (int i = 0; i < value.Length; i++)
-			{
 				value[i] = read();
-			}
 			return value;
 		}
 	}
@@ -151,14 +149,10 @@ namespace DarkRift.Client.Unity
 				try
 				{
 					while (true)
-					{
 						received.Enqueue(Message.ReadFrom(tcp.GetStream()));
-					}
 				}
-				catch (Exception)
-				{
-					ConnectionState = ConnectionState.Disconnected;
-				}
+				catch (Exception) { }
+				ConnectionState = ConnectionState.Disconnected;
 			}) { IsBackground = true }.Start();
 		}
 
@@ -184,9 +178,7 @@ namespace DarkRift.Client.Unity
 		void Update()
 		{
 			while (received.TryDequeue(out Message message))
-			{
 				MessageReceived?.Invoke(this, new MessageReceivedEventArgs { message = message });
-			}
 		}
 	}
 }

@@ -43,9 +43,7 @@ public class GameServer
 	public GameServer(int port, IEnumerable<int> itemIds)
 	{
 		foreach (int id in itemIds)
-		{
 			items.Add(new ItemData(id) { IdServer = items.Count + 1, Position = new Vector3(2 * items.Count, 0, 3) });
-		}
 		listener = new TcpListener(IPAddress.Loopback, port);
 		listener.Start();
 		new Thread(() =>
@@ -73,9 +71,7 @@ public class GameServer
 	{
 		listener.Stop();
 		lock (this)
-		{
 			players.ForEach(p => p.tcp.Close());
-		}
 	}
 
 	// A new connection gets the next id; a dropped one leaves the game.
@@ -93,9 +89,7 @@ public class GameServer
 			{
 				Message m = Message.ReadFrom(tcp.GetStream());
 				lock (this)
-				{
 					Handle(p, m);
-				}
 			}
 		}
 		catch (Exception) { }
@@ -119,9 +113,7 @@ public class GameServer
 			case Tags.GamePackageClient:
 				PackageClient package = m.Deserialize<PackageClient>();
 				if (p.inGame)
-				{
 					Update(p, package.inputData, package.playerData);
-				}
 				break;
 			case Tags.GameReturnLobby:
 				Leave(p);
@@ -155,9 +147,7 @@ public class GameServer
 			b.position = b.from + b.direction * travelled;
 			Player hit = InGame.FirstOrDefault(x => x.id != b.owner && Vector3.Distance(x.data.playerData.position, b.position) <= 1);
 			if (hit != null)
-			{
 				hit.data.playerData.Health -= 50;
-			}
 			if (hit != null || travelled >= 50)
 			{
 				bullets.Remove(b);
@@ -165,9 +155,7 @@ public class GameServer
 			}
 		}
 		foreach (Player x in InGame)
-		{
 			x.data.inputData.IsDead = x.data.playerData.Health <= 0;
-		}
 		ServerPlayerData[] datas = InGame.Select(x => x.data).ToArray();
 		BulletData[] bulletDatas = bullets.Select(b => new BulletData { id = b.id, position = b.position }).ToArray();
 		foreach (Player x in InGame)
@@ -184,10 +172,7 @@ public class GameServer
 
 	float Now => (float)clock.Elapsed.TotalSeconds;
 
-	void Gone(Action<Player> add)
-	{
-		InGame.ToList().ForEach(add);
-	}
+	void Gone(Action<Player> add) => InGame.ToList().ForEach(add);
 
 	void Leave(Player p)
 	{
@@ -204,6 +189,6 @@ public class GameServer
 		{
 			Message.Create((ushort)tag, obj).WriteTo(p.tcp.GetStream());
 		}
-		catch (Exception) { }
+		catch (Exception) { } // gone: its reader leaves the game
 	}
 }

@@ -27,14 +27,10 @@ namespace UnityEngine
 			var map = new Dictionary<object, object>();
 			GameObject copy = Clone(original as GameObject ?? ((Component)(Object)original).gameObject, map);
 			foreach (var pair in map.Where(p => p.Key is Component))
-			{
 				CopyFields(pair.Key, pair.Value, map, true);
-			}
 			copy.transform.SetParent(parent, false);
 			if (place != null)
-			{
 				(copy.transform.position, copy.transform.rotation) = place.Value;
-			}
 			copy.Enter();
 			return (T)map[original];
 		}
@@ -52,9 +48,7 @@ namespace UnityEngine
 				map[k] = n;
 			}
 			foreach (Transform t in g.transform.children)
-			{
 				Clone(t.gameObject, map).transform.SetParent(c.transform, false);
-			}
 			return c;
 		}
 
@@ -63,36 +57,24 @@ namespace UnityEngine
 		static void CopyFields(object from, object to, Dictionary<object, object> map, bool serializedOnly)
 		{
 			for (Type t = from.GetType(); t != typeof(Object) && t != null; t = t.BaseType)
-			{
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-				{
 					if (!serializedOnly || f.IsPublic || f.IsDefined(typeof(SerializeField)))
-					{
 						f.SetValue(to, Copy(f.GetValue(from), map));
-					}
-				}
-			}
 		}
 
 		static object Copy(object v, Dictionary<object, object> map)
 		{
 			if (v is Object o)
-			{
 				return map.GetValueOrDefault(o, o);
-			}
 			if (v is Array a)
 			{
 				var b = (Array)a.Clone();
 				for (int i = 0; i < b.Length; i++)
-				{
 					b.SetValue(Copy(a.GetValue(i), map), i);
-				}
 				return b;
 			}
 			if (v == null || v is string || !v.GetType().IsClass || !v.GetType().Attributes.HasFlag(TypeAttributes.Serializable))
-			{
 				return v;
-			}
 			object n = RuntimeHelpers.GetUninitializedObject(v.GetType());
 			CopyFields(v, n, map, false);
 			return n;
@@ -111,9 +93,7 @@ namespace UnityEngine
 		}
 
 		public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
-
 		public static Object FindObjectOfType(Type type) => Engine.Objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components).FirstOrDefault(type.IsInstanceOfType);
-
 		public static void DontDestroyOnLoad(Object o) => ((GameObject)o).keep = true;
 	}
 
@@ -131,9 +111,7 @@ namespace UnityEngine
 			this.name = name;
 			transform = AddComponent<Transform>();
 			if (scene)
-			{
 				Enter();
-			}
 		}
 
 		internal IEnumerable<GameObject> Hierarchy() => transform.children.SelectMany(t => t.gameObject.Hierarchy()).Prepend(this);
@@ -142,11 +120,8 @@ namespace UnityEngine
 		internal void Enter()
 		{
 			var all = Hierarchy().ToList();
-			foreach (GameObject g in all)
-			{
-				g.inScene = true;
-				Engine.Objects.Add(g);
-			}
+			all.ForEach(g => g.inScene = true);
+			Engine.Objects.AddRange(all);
 			all.ForEach(g => g.Wake());
 		}
 
@@ -157,30 +132,22 @@ namespace UnityEngine
 			var c = new T { gameObject = this };
 			components.Add(c);
 			if (inScene)
-			{
 				(c as MonoBehaviour)?.Wake();
-			}
 			return c;
 		}
 
 		public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
-
 		public T GetComponentInChildren<T>() => Hierarchy().Where(g => g.activeInHierarchy).Select(g => g.GetComponent<T>()).FirstOrDefault(c => c != null);
-
 		public bool activeSelf => active;
-
 		public bool activeInHierarchy => active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
+		public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.Objects.Where(g => g.tag == tag && g.activeInHierarchy).ToArray();
 
 		public void SetActive(bool value)
 		{
 			active = value;
 			if (inScene)
-			{
 				Hierarchy().ToList().ForEach(g => g.Wake());
-			}
 		}
-
-		public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.Objects.Where(g => g.tag == tag && g.activeInHierarchy).ToArray();
 	}
 
 	public class Component : Object
@@ -214,17 +181,17 @@ namespace UnityEngine
 
 		internal object Call(string method)
 		{
+			object result = null;
 			for (Type t = GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
 			{
 				MethodInfo m = t.GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, Type.EmptyTypes);
 				if (m != null)
 				{
-					object result = null;
 					Engine.Run(() => result = m.Invoke(this, null));
-					return result;
+					break;
 				}
 			}
-			return null;
+			return result;
 		}
 
 		public void StartCoroutine(string methodName)
@@ -234,14 +201,11 @@ namespace UnityEngine
 			Engine.Schedule(this, step(), step);
 		}
 
-		public void InvokeRepeating(string methodName, float time, float repeatRate)
+		public void InvokeRepeating(string methodName, float time, float repeatRate) => Engine.Schedule(this, Time.time + time, () =>
 		{
-			Engine.Schedule(this, Time.time + time, () =>
-			{
-				Call(methodName);
-				return Time.time + repeatRate;
-			});
-		}
+			Call(methodName);
+			return Time.time + repeatRate;
+		});
 	}
 
 	// The host's part: what Unity's player and editor do around the scripts.
@@ -257,50 +221,34 @@ namespace UnityEngine
 
 		internal static void Run(Action action)
 		{
-			try
-			{
-				action();
-			}
-			catch (Exception e)
-			{
-				Console.Error.WriteLine(e.InnerException ?? e);
-			}
+			try { action(); }
+			catch (Exception e) { Console.Error.WriteLine(e.InnerException ?? e); }
 		}
 
 		internal static void Schedule(MonoBehaviour b, float? due, Func<float?> step)
 		{
 			if (due != null)
-			{
 				timed.Add((b, due.Value, step));
-			}
 		}
 
 		// One frame of Unity's player loop: due coroutines and invokes, Start, FixedUpdate, Update.
 		public static void Frame()
 		{
 			Time.time += Time.deltaTime;
-			foreach (var t in timed.ToList())
+			foreach (var t in timed.Where(t => t.b.destroyed || t.due <= Time.time && t.b.gameObject.activeInHierarchy).ToList())
 			{
-				if (t.b.destroyed || t.due <= Time.time && t.b.gameObject.activeInHierarchy)
-				{
-					timed.Remove(t);
-					float? due = null;
-					Run(() => due = t.b.destroyed ? null : t.step());
-					Schedule(t.b, due, t.step);
-				}
+				timed.Remove(t);
+				float? due = null;
+				Run(() => due = t.b.destroyed ? null : t.step());
+				Schedule(t.b, due, t.step);
 			}
 			var live = Objects.SelectMany(g => g.components).OfType<MonoBehaviour>().ToList();
 			foreach (string method in new[] { "Start", "FixedUpdate", "Update" })
-			{
-				foreach (MonoBehaviour b in live.Where(b => !b.destroyed && b.enabled && b.gameObject.activeInHierarchy))
+				foreach (MonoBehaviour b in live.Where(b => !b.destroyed && b.enabled && b.gameObject.activeInHierarchy && (method != "Start" || !b.started)))
 				{
-					if (method != "Start" || !b.started)
-					{
-						b.started = true;
-						b.Call(method);
-					}
+					b.started = true;
+					b.Call(method);
 				}
-			}
 		}
 	}
 
@@ -311,7 +259,7 @@ namespace UnityEngine
 		public Vector3 localPosition;
 		public Quaternion localRotation = Quaternion.identity;
 
-		public Transform parent { get => p; set => SetParent(value); }
+		public Transform parent => p;
 		public Vector3 position { get => p == null ? localPosition : p.position + p.rotation * localPosition; set => localPosition = p == null ? value : Quaternion.Inverse(p.rotation) * (value - p.position); }
 		public Quaternion rotation { get => p == null ? localRotation : p.rotation * localRotation; set => localRotation = p == null ? value : Quaternion.Inverse(p.rotation) * value; }
 		public Vector3 forward { get => rotation * new Vector3(0, 0, 1); set => rotation = Quaternion.LookRotation(value); }
@@ -336,9 +284,7 @@ namespace UnityEngine
 			p = parent;
 			p?.children.Add(this);
 			if (worldPositionStays)
-			{
 				(position, rotation) = (pos, rot);
-			}
 		}
 	}
 
@@ -369,11 +315,12 @@ namespace UnityEngine
 				return new Quaternion(x / n, y / n, z / n, w / n);
 			}
 		}
+		public static Quaternion Inverse(Quaternion q) => new Quaternion(-q.x, -q.y, -q.z, q.w);
 
 		// Unity's order: z, then x, then y.
 		public static Quaternion Euler(float x, float y, float z) => Axis(0, 1, 0, y) * Axis(1, 0, 0, x) * Axis(0, 0, 1, z);
 		public static Quaternion Euler(Vector3 e) => Euler(e.x, e.y, e.z);
-		static Quaternion Axis(float x, float y, float z, float degrees)
+		static Quaternion Axis(float x, float y, float z, double degrees)
 		{
 			float s = (float)Math.Sin(degrees * Math.PI / 360);
 			return new Quaternion(x * s, y * s, z * s, (float)Math.Cos(degrees * Math.PI / 360));
@@ -381,7 +328,6 @@ namespace UnityEngine
 		static float Degrees(double radians) => (float)((radians * 180 / Math.PI + 360) % 360);
 		public Vector3 eulerAngles => new Vector3(Degrees(Math.Asin(Math.Clamp(2 * (w * x - y * z), -1, 1))), Degrees(Math.Atan2(2 * (x * z + w * y), 1 - 2 * (x * x + y * y))), Degrees(Math.Atan2(2 * (x * y + w * z), 1 - 2 * (x * x + z * z))));
 		public static Quaternion LookRotation(Vector3 f) => Euler(-Degrees(Math.Asin(f.normalized.y)), Degrees(Math.Atan2(f.x, f.z)), 0);
-		public static Quaternion Inverse(Quaternion q) => new Quaternion(-q.x, -q.y, -q.z, q.w);
 		public static Quaternion operator *(Quaternion a, Quaternion b) => new Quaternion(
 			a.w * b.x + a.x * b.w + a.y * b.z - a.z * b.y,
 			a.w * b.y - a.x * b.z + a.y * b.w + a.z * b.x,
@@ -397,21 +343,19 @@ namespace UnityEngine
 	public struct Color
 	{
 		public float r, g, b, a;
-		public Color(float r, float g, float b, float a = 1) => (this.r, this.g, this.b, this.a) = (r, g, b, a);
-		public static Color red => new Color(1, 0, 0);
-		public static Color green => new Color(0, 1, 0);
+		public static Color red => new Color { r = 1, a = 1 };
+		public static Color green => new Color { g = 1, a = 1 };
 	}
 
 	public struct Color32
 	{
 		public byte r, g, b, a;
-		public Color32(byte r, byte g, byte b, byte a) => (this.r, this.g, this.b, this.a) = (r, g, b, a);
-		public static implicit operator Color(Color32 c) => new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
+		public static implicit operator Color(Color32 c) => new Color { r = c.r / 255f, g = c.g / 255f, b = c.b / 255f, a = c.a / 255f };
 	}
 
 	public static class Mathf
 	{
-		public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp(t, 0, 1);
+		public static float Lerp(float a, float b, float t) => a + (b - a) * Math.Clamp(t, 0, 1);
 		public static float Clamp(float value, float min, float max) => Math.Clamp(value, min, max);
 	}
 
@@ -524,9 +468,7 @@ namespace UnityEngine
 					far = Math.Min(far, Math.Max(a, b));
 				}
 				if (near <= far && near < hitInfo.distance)
-				{
 					hitInfo = new RaycastHit { collider = c, distance = near };
-				}
 			}
 			return hitInfo.collider != null;
 		}
@@ -554,7 +496,7 @@ namespace UnityEngine.UI
 	{
 		float fill;
 		public Sprite sprite;
-		public float fillAmount { get => fill; set => fill = Mathf.Clamp(value, 0, 1); }
+		public float fillAmount { get => fill; set => fill = Math.Clamp(value, 0, 1); }
 	}
 }
 
