@@ -77,10 +77,10 @@ public class GameServer
 	// A new connection gets the next id; a dropped one leaves the game.
 	void Serve(TcpClient tcp)
 	{
-		Player p = new Player { tcp = tcp, id = nextPlayer++ };
+		Player p;
 		lock (this)
 		{
-			players.Add(p);
+			players.Add(p = new Player { tcp = tcp, id = nextPlayer++ });
 			tcp.GetStream().Write(BitConverter.GetBytes(p.id));
 		}
 		try
