@@ -147,11 +147,11 @@ public class Character : MonoBehaviour
 			case ETypeItem.EQUIPPABLE:
 				if (idslot == 3)
 				{
-					this.Capacete = itemSocket.GetComponent<ScWeapons>();
+					this.Capacete = itemSocket;
 				}
 				if (idslot == 4)
 				{
-					this.Colete = itemSocket.GetComponent<ScWeapons>();
+					this.Colete = itemSocket;
 				}
 				break;
 			case ETypeItem.CONSUMABLE:
@@ -188,6 +188,8 @@ public class Character : MonoBehaviour
 
 		if (CharacterController.isGrounded)
 		{
+			// Landing ends the fall: the next step starts from one step's pull.
+			gravity = new Vector3(0, -gravityConstant, 0);
 			if (Input.GetKey(KeyCode.Space) && StatusPlayer.GetStamina() > 8)
 			{
 				gravity = new Vector3(0, jumpStrength, 0);
@@ -263,8 +265,10 @@ public class Character : MonoBehaviour
 			}
 		}
 
-		// When no prefab has the id, prefab stays null and is passed on as is.
-		this.InstantiateInSocketBar(idsocket, prefab);
+		if (prefab != null)
+		{
+			this.InstantiateInSocketBar(idsocket, prefab);
+		}
 	}
 
 	//Retorna a referencia do ITEM buscado, de acordo com o index
@@ -303,7 +307,10 @@ public class Character : MonoBehaviour
 	//Instancia a arma no socket definido e seta a referencia como arma equipada do personagem
 	public void EquipWeapon(ScWeapons weapon)
 	{
-		weapon.transform.SetParent(SocketWeapon, false);
+		if (weapon != null)
+		{
+			weapon.transform.SetParent(SocketWeapon, false);
+		}
 		WeaponEquiped = weapon;
 	}
 
