@@ -31,11 +31,8 @@ public class OpenDoors : MonoBehaviour
     void Update()
     {
         loadInteractImage.fillAmount = actionTime;
-        // Casts from the viewport centre along the camera's forward, up to 15 units; nothing in
-        // this block runs when the ray hits nothing, so pending flags wait until something is hit.
+        // Casts from the viewport centre along the camera's forward, up to 15 units.
         if (Physics.Raycast(cam.ViewportToWorldPoint(new Vector3(0.5f, 0.5f, 0f)), cam.transform.forward, out RaycastHit hit, 15f)) {
-            // The door reference only updates inside distanceToOpen, but the E check below runs
-            // for any Door hit, so it acts on the last door that came within range.
             if (hit.collider.tag == "Door" && hit.distance <= distanceToOpen)
             {
                 _door = hit.transform;
@@ -43,7 +40,7 @@ public class OpenDoors : MonoBehaviour
                 interactImage.enabled = true;
             }
 
-            if (hit.collider.tag == "Door")
+            if (hit.collider.tag == "Door" && hit.distance <= distanceToOpen)
             {
                 // Door.open and Door.close pick the direction: a door flagged open starts
                 // OpenEvent, which then closes it.
@@ -60,39 +57,38 @@ public class OpenDoors : MonoBehaviour
             {
                 interactImage.enabled = false;
             }
+        }
 
-            // interactOpen stays true for the 0.5 s wait, so a new coroutine starts every frame
-            // until the first one clears it.
-            if (interactOpen)
-            {
-                StartCoroutine("OpenEvent");
-            }
+        if (interactOpen)
+        {
+            StartCoroutine("OpenEvent");
+        }
 
-            if (interactClose)
-            {
-                StartCoroutine("CloseEvent");
-            }
+        if (interactClose)
+        {
+            StartCoroutine("CloseEvent");
+        }
 
-            // open is true for about one frame, between the two yields of OpenEvent, so this close
-            // runs on that frame.
-            if (open)
-            {
-                doorCurrent.CloseAnimated();
-                doorCurrent.close = true;
-                doorCurrent.open = false;
-            }
+        // open is true for about one frame, between the two yields of OpenEvent, so this close
+        // runs on that frame.
+        if (open)
+        {
+            doorCurrent.CloseAnimated();
+            doorCurrent.close = true;
+            doorCurrent.open = false;
+        }
 
-            if (close)
-            {
-                doorCurrent.OpenAnimated();
-                doorCurrent.open = true;
-                doorCurrent.close = false;
-            }
+        if (close)
+        {
+            doorCurrent.OpenAnimated();
+            doorCurrent.open = true;
+            doorCurrent.close = false;
         }
     }
 
     IEnumerator OpenEvent()
     {
+        interactOpen = false;
         // Adds roughly one frame's worth times 5; at 60 fps that is about 0.083, shown as the
         // loading image fill.
         actionTime += (1f * Time.deltaTime) * 5f;
@@ -100,7 +96,6 @@ public class OpenDoors : MonoBehaviour
         open = true;
         close = false;
         actionTime = 0f;
-        interactOpen = false;
         // A zero wait still yields one frame, which keeps open true long enough for Update to see
         // it.
         yield return new WaitForSeconds(0f);
@@ -109,11 +104,11 @@ public class OpenDoors : MonoBehaviour
 
     IEnumerator CloseEvent()
     {
+        interactClose = false;
         actionTime += (1f * Time.deltaTime) * 5f;
         yield return new WaitForSeconds(0.5f);
         close = true;
         open = false;
-        interactClose = false;
         actionTime = 0f;
         yield return new WaitForSeconds(0f);
         close = false;
