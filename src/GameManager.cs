@@ -29,14 +29,17 @@ public class GameManager : MonoBehaviour
 		//Load pack of PREFAB Weapons
 		ListPrefabWeapons = Resources.LoadAll<ScItem>("Prefabs/Weapons/");
 
-		// Subscribed until the lobby message unsubscribes; loading another scene without that
-		// leaves the handler attached.
 		ConnectionManager.Instance.Client.MessageReceived += OnMessage;  //Message Awake(Recebe pacote)
 
 		using (DarkRift.Message m = DarkRift.Message.CreateEmpty((ushort)Tags.GameStartDataRequest))
 		{
 			ConnectionManager.Instance.Client.SendMessage(m, SendMode.Reliable);
 		}
+	}
+
+	private void OnDestroy()
+	{
+		ConnectionManager.Instance.Client.MessageReceived -= OnMessage;
 	}
 
 	//Recebe pacotes
@@ -260,7 +263,7 @@ public class GameManager : MonoBehaviour
 				//check caso seja negativo para verificar se cresceu demais
 				if (key.id == -1)
 				{
-					return;
+					continue;
 				}
 
 				ScBullet newBullet = Instantiate(prefabBullet, key.position, Quaternion.identity);

@@ -84,8 +84,9 @@ namespace UnityEngine
 		{
 			var g = (GameObject)o;
 			g.transform.parent?.children.Remove(g.transform);
-			foreach (GameObject x in g.Hierarchy())
+			foreach (GameObject x in g.Hierarchy().Where(x => !x.destroyed))
 			{
+				x.components.OfType<MonoBehaviour>().Where(m => m.awoken).ToList().ForEach(m => m.Call("OnDestroy"));
 				x.destroyed = true;
 				x.components.ForEach(c => c.destroyed = true);
 				Engine.Objects.Remove(x);
@@ -167,7 +168,7 @@ namespace UnityEngine
 
 	public class MonoBehaviour : Behaviour
 	{
-		bool awoken;
+		internal bool awoken;
 		internal bool started;
 
 		internal void Wake()
