@@ -92,6 +92,7 @@ public class GameTests : IDisposable
 		PlayerData state = Me.GetData();
 		state.position = new Vector3(2, 0, 1);
 		state.WeaponEquiped = new ItemData(1);
+		state.WeaponPrimary = new ItemData(99);
 		Send(state, new InputData { IsInteract = true, IsFire = true });
 		Assert.Equal(1, Remote.transform.position.z);
 		Assert.DoesNotContain(Manager.WeaponsInMap, i => i.itemStruct.IDSERVER == 2);
@@ -207,7 +208,7 @@ public class GameTests : IDisposable
 	[Fact]
 	public void SwitchesAndFiresWeapons()
 	{
-		Run("equip 1 1", "equip 2 2", "F");
+		Run("equip 1 1", "F", "F", "F", "equip 2 2");
 		Assert.Equal("Rifle", Item(Me.SocketWeapon));
 		Run("F");
 		Assert.Equal("Pistol", Item(Me.SocketWeapon));
@@ -260,7 +261,9 @@ public class GameTests : IDisposable
 	public void OpensAndClosesTheDoor()
 	{
 		Door door = FindObjectOfType<Door>();
-		Assert.DoesNotContain("fill=0.00", Play.Run("5 E"));
+		Run("40 Vertical=-1", "E", "30", "40 Vertical=1");
+		Assert.False(door.open);
+		Assert.Contains("fill=0.10", Play.Run("5 E"));
 		Assert.False(door.open);
 		Run("30");
 		Assert.True(door.open && door.GetComponent<Animator>().GetBool("Open"));
