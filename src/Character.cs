@@ -163,14 +163,14 @@ public class Character : MonoBehaviour
 				break;
 		}
 
-		Sc_Ui_Inventory ct = (Sc_Ui_Inventory)FindObjectOfType(typeof(Sc_Ui_Inventory));
+		Sc_Ui_Inventory uiInventory = FindObjectOfType<Sc_Ui_Inventory>();
 
-		ScUiFastBar FastBar = (ScUiFastBar)FindObjectOfType(typeof(ScUiFastBar));
+		ScUiFastBar FastBar = FindObjectOfType<ScUiFastBar>();
 		// The fast bar refreshes 0.2 s later through the connection timer, after this frame's
 		// instantiation.
 		ConnectionManager.Instance.Timer.Add(() => FastBar.UpdateBars(), 0.2f);
 
-		ct.UpdateSlots();
+		uiInventory.UpdateSlots();
 	}
 
 	//Cuida do movimento do player(Usa o CharacterControll e seus metodos ja integrado no unity)
@@ -365,7 +365,7 @@ public class Character : MonoBehaviour
 		}
 		else
 		{
-			if (this.timeLerpAiming > (0))
+			if (this.timeLerpAiming > 0)
 			{
 				this.timeLerpAiming -= 0.5f + Time.deltaTime;
 			}

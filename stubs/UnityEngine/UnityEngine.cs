@@ -93,8 +93,7 @@ namespace UnityEngine
 			}
 		}
 
-		public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
-		public static Object FindObjectOfType(Type type) => Engine.Objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components).FirstOrDefault(type.IsInstanceOfType);
+		public static T FindObjectOfType<T>() where T : Object => Engine.Objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<T>().FirstOrDefault();
 		public static void DontDestroyOnLoad(Object o) => ((GameObject)o).keep = true;
 	}
 
