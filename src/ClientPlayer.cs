@@ -129,16 +129,16 @@ public class ClientPlayer : MonoBehaviour
 			//Inputs client-server
 			if (inputData.IsInteract)
 			{
-				ScCamera hit = springArm.GetCamera();
+				ScCamera camera = springArm.GetCamera();
 
-				if (hit.ObjectRaycastHit == null)
+				if (camera.ObjectRaycastHit == null)
 				{
 					// Returning here skips the inventory, switch and fire handling below for this
 					// step.
 					return;
 				}
 
-				var obj = hit.ObjectRaycastHit.GetComponent<IInterface_Interact>();
+				var obj = camera.ObjectRaycastHit.GetComponent<IInterface_Interact>();
 
 				if (obj != null)
 				{

@@ -197,10 +197,10 @@ public class GameManager : MonoBehaviour
 			{
 				if (WeaponsInMap[i].itemStruct.IDSERVER == id)
 				{
-					ScItem key = WeaponsInMap[i];
-					this.WeaponsInMap.Remove(key);
+					ScItem item = WeaponsInMap[i];
+					this.WeaponsInMap.Remove(item);
 
-					Destroy(key.gameObject);
+					Destroy(item.gameObject);
 				}
 			}
 		}
@@ -208,18 +208,17 @@ public class GameManager : MonoBehaviour
 		//Spawn de novos itens
 		foreach (var Item in gameUpdateData.itensMap)
 		{
-			// Despite the name, true means the item already exists and is not spawned again.
-			bool naoExiste = false;
+			bool existe = false;
 			for (int i = 0; i < WeaponsInMap.Count; i++)
 			{
 				if (Item.IdServer == WeaponsInMap[i].itemStruct.IDSERVER)
 				{
-					naoExiste = true;
+					existe = true;
 					break;
 				}
 			}
 
-			if (!naoExiste)
+			if (!existe)
 			{
 				SpawItem(Item);
 			}
@@ -231,29 +230,29 @@ public class GameManager : MonoBehaviour
 
 		//remove as bullets
 
-		foreach (var key in gameUpdateData.DespawBullets)
+		foreach (var id in gameUpdateData.DespawBullets)
 		{
 			for (int i = 0; i < this.BulletsMap.Count; i++)
 			{
-				if (BulletsMap[i].id == key)
+				if (BulletsMap[i].id == id)
 				{
-					ScBullet removeKey = BulletsMap[i];
-					this.BulletsMap.Remove(removeKey);
-					Destroy(removeKey.gameObject);
+					ScBullet bullet = BulletsMap[i];
+					this.BulletsMap.Remove(bullet);
+					Destroy(bullet.gameObject);
 				}
 			}
 		}
 
 		//cria os novos ou atualiza os já existentes
-		foreach (var key in gameUpdateData.bullets)
+		foreach (var bullet in gameUpdateData.bullets)
 		{
 			bool existe = false;
 			for (int i = 0; i < this.BulletsMap.Count; i++)
 			{
 				// Moves every bullet with this id, not only the first one.
-				if (BulletsMap[i].id == key.id)
+				if (BulletsMap[i].id == bullet.id)
 				{
-					BulletsMap[i].transform.position = key.position;
+					BulletsMap[i].transform.position = bullet.position;
 					existe = true;
 				}
 			}
@@ -261,13 +260,13 @@ public class GameManager : MonoBehaviour
 			if (!existe)
 			{
 				//check caso seja negativo para verificar se cresceu demais
-				if (key.id == -1)
+				if (bullet.id == -1)
 				{
 					continue;
 				}
 
-				ScBullet newBullet = Instantiate(prefabBullet, key.position, Quaternion.identity);
-				newBullet.id = key.id;
+				ScBullet newBullet = Instantiate(prefabBullet, bullet.position, Quaternion.identity);
+				newBullet.id = bullet.id;
 				this.BulletsMap.Add(newBullet);
 			}
 		}
