@@ -91,7 +91,7 @@ public class OpenDoors : MonoBehaviour
         interactOpen = false;
         // Adds roughly one frame's worth times 5; at 60 fps that is about 0.083, shown as the
         // loading image fill.
-        actionTime += (1f * Time.deltaTime) * 5f;
+        actionTime += Time.deltaTime * 5f;
         yield return new WaitForSeconds(0.5f);
         open = true;
         close = false;
@@ -105,7 +105,7 @@ public class OpenDoors : MonoBehaviour
     IEnumerator CloseEvent()
     {
         interactClose = false;
-        actionTime += (1f * Time.deltaTime) * 5f;
+        actionTime += Time.deltaTime * 5f;
         yield return new WaitForSeconds(0.5f);
         close = true;
         open = false;

@@ -29,7 +29,6 @@ public class ScStructSkillSlot
     /// </summary>
     public void SetTimeCountDown()
     {
-        TimeCountdown = 0;
         TimeCountdown = Time.time + Countdown;
     }
 
